@@ -83,9 +83,7 @@ public class RaceUI_SplitScreen : MonoBehaviour, RacingGameKit.Interfaces.IRGKUI
     {
         if (!racersFound)
         {
-            // Both operands test Player1, so Player2 is never checked before its gameObject is
-            // read below.
-            if (_RaceManager.Player1 != null || _RaceManager.Player1 != null)
+            if (_RaceManager.Player1 != null && _RaceManager.Player2 != null)
             {
                 //we want to look up the racer_register (thats the class that makes a unit an racer car) and get its racerdetail
                 Racer_Register reg1 = _RaceManager.Player1.gameObject.GetComponent(typeof(Racer_Register)) as Racer_Register;
