@@ -119,7 +119,6 @@ public class Scene {
 		advert.defaultIcon = new Texture2D (128, 128) { name = "default icon" };
 		advert.adSlotPrefix = "trackracing";
 		advert.autoIncrementAd = true;
-		advert.isFullScreen = true;
 		advert.closeButton = Screen ("Close Button", false);
 		new GameObject ("Menu Previewer").AddComponent<mainmenuPreviewer> ().raceCam = raceCam;
 
