@@ -241,10 +241,6 @@ namespace UnityEngine {
 		public static Vector3 operator * (Vector3 a, float d) => new Vector3 (a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator * (float d, Vector3 a) => a * d;
 		public static Vector3 operator / (Vector3 a, float d) => a * (1 / d);
-
-		public override string ToString () {
-			return string.Format ("({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
-		}
 	}
 
 	public struct Quaternion {

@@ -332,7 +332,8 @@ public class JobTests : SceneTest {
 		Assert.Equal ("ad1.png", mesh.material.mainTexture.name);
 		Assert.Equal (1.28f, scene.advert.transform.localScale.x, 3);
 		Assert.Equal (1.28f, scene.advert.transform.localScale.z, 3);
-		Assert.Equal (new Vector3 (1, 0.5f, 0).ToString (), scene.advert.closeButton.transform.position.ToString ());
+		Vector3 corner = scene.advert.closeButton.transform.position;
+		Assert.Equal ((1f, 0.5f, 0f), (corner.x, corner.y, corner.z));
 		Assert.True (mesh.enabled && scene.advert.closeButton.activeSelf);
 
 		scene.Run ("tap");
