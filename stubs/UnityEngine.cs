@@ -11,7 +11,7 @@ namespace UnityEngine {
 	public static class Engine {
 		internal static List<GameObject> objects = new List<GameObject> ();
 		static HashSet<Behaviour> awoken = new HashSet<Behaviour> (), started = new HashSet<Behaviour> ();
-		static List<(Object obj, float at)> dying = new List<(Object, float)> ();
+		internal static List<(Object obj, float at)> dying = new List<(Object, float)> ();
 
 		/// <summary>Empties the scene and puts time, input, prefs and counters back as at launch.</summary>
 		public static void Reset () {
@@ -35,21 +35,17 @@ namespace UnityEngine {
 			Time.deltaTime = seconds * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += seconds;
-			foreach (Behaviour b in Live ()) if (awoken.Add (b)) Call (b, "Awake");
-			foreach (Behaviour b in Live ()) if (b.enabled && started.Add (b)) Call (b, "Start");
+			foreach (Behaviour b in Object.FindObjectsOfType<Behaviour> ()) if (awoken.Add (b)) Call (b, "Awake");
+			foreach (Behaviour b in Object.FindObjectsOfType<Behaviour> ()) if (b.enabled && started.Add (b)) Call (b, "Start");
 			Event.current.type = EventType.Repaint;
 			foreach (string message in new[] { "Update", "LateUpdate", "OnGUI" }) {
 				if (message == "OnGUI") GUI.drawn.Clear ();
-				foreach (Behaviour b in Live ()) if (b.enabled && started.Contains (b) && !b.gameObject.destroyed) Call (b, message);
+				foreach (Behaviour b in Object.FindObjectsOfType<Behaviour> ()) if (b.enabled && started.Contains (b)) Call (b, message);
 			}
 			foreach (var due in dying.Where (d => d.at <= Time.time).ToList ()) {
 				dying.Remove (due);
 				Kill (due.obj);
 			}
-		}
-
-		static List<Behaviour> Live () {
-			return objects.Where (o => o.activeSelf).SelectMany (o => o.components).OfType<Behaviour> ().ToList ();
 		}
 
 		/// <summary>Calls a message, private or public, as Unity does; an exception is logged, not thrown.</summary>
@@ -61,10 +57,6 @@ namespace UnityEngine {
 			} catch (TargetInvocationException e) {
 				Debug.Log (e.InnerException.GetType ().Name + " in " + c.GetType ().Name + "." + message + ": " + e.InnerException.Message);
 			}
-		}
-
-		internal static void Destroy (Object obj, float delay) {
-			dying.Add ((obj, Time.time + delay));
 		}
 
 		static void Kill (Object obj) {
@@ -105,7 +97,7 @@ namespace UnityEngine {
 		}
 
 		public static void Destroy (Object obj, float t = 0) {
-			Engine.Destroy (obj, t);
+			Engine.dying.Add ((obj, Time.time + t));
 		}
 
 		public static T[] FindObjectsOfType<T> () {
