@@ -178,12 +178,12 @@ public class Scene {
 
 	/// <summary>Carries out one host event; every event but wait and show is followed by a frame.</summary>
 	public void Run (string line) {
-		string[] word = line.Trim ().Split (' ');
-		string rest = line.Trim ().Substring (word[0].Length).Trim ();
+		line = line.Trim ();
+		string[] word = line.Split (' ');
+		string rest = line.Substring (word[0].Length).Trim ();
 		switch (word[0]) {
 		case "press":
-			buttons[rest].SendMessage ("OnMouseDown");
-			buttons[rest].SendMessage ("OnMouseUp");
+			Touch (buttons[rest]);
 			break;
 		case "down":
 		case "up":
@@ -212,8 +212,7 @@ public class Scene {
 			trigger.gameObject.SendMessage ("OnTriggerEnter", carCollider);
 			break;
 		case "tap":
-			advert.gameObject.SendMessage ("OnMouseDown");
-			advert.gameObject.SendMessage ("OnMouseUp");
+			Touch (advert.gameObject);
 			break;
 		case "show":
 			Console.WriteLine (Show ());
@@ -223,6 +222,12 @@ public class Scene {
 			return;
 		}
 		Engine.Frame (FrameTime);
+	}
+
+	/// <summary>A finger down and up on the target.</summary>
+	static void Touch (GameObject target) {
+		target.SendMessage ("OnMouseDown");
+		target.SendMessage ("OnMouseUp");
 	}
 
 	static float Number (string text) {
