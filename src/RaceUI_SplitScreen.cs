@@ -175,13 +175,13 @@ public class RaceUI_SplitScreen : MonoBehaviour, RacingGameKit.Interfaces.IRGKUI
             }
             if (_ShowPlacementWindow)
             {
-                windowPlacementP1 = GUI.Window(800, windowPlacementP1, RenderPlacementWindowP1, string.Empty, "PlacementWindowStyle");
-                windowPlacementP2 = GUI.Window(801, windowPlacementP2, RenderPlacementWindowP2, string.Empty, "PlacementWindowStyle");
+                if (Player1 != null) windowPlacementP1 = GUI.Window(800, windowPlacementP1, RenderPlacementWindowP1, string.Empty, "PlacementWindowStyle");
+                if (Player2 != null) windowPlacementP2 = GUI.Window(801, windowPlacementP2, RenderPlacementWindowP2, string.Empty, "PlacementWindowStyle");
             }
             if (_ShowTimeWindow)
             {
-                windowTimeP1 = GUI.Window(850, windowTimeP1, RenderLapWindowP1, string.Empty, "LapWindowStyle");
-                windowTimeP2 = GUI.Window(851, windowTimeP2, RenderLapWindowP2, string.Empty, "LapWindowStyle");
+                if (Player1 != null) windowTimeP1 = GUI.Window(850, windowTimeP1, RenderLapWindowP1, string.Empty, "LapWindowStyle");
+                if (Player2 != null) windowTimeP2 = GUI.Window(851, windowTimeP2, RenderLapWindowP2, string.Empty, "LapWindowStyle");
             }
             // The character countdown, image countdown and GO windows all use window id 999, so
             // only one should be shown at a time.
@@ -207,13 +207,13 @@ public class RaceUI_SplitScreen : MonoBehaviour, RacingGameKit.Interfaces.IRGKUI
                 windowCheckPointTimer = GUI.Window(5, windowCheckPointTimer, RenderCheckPointTimer, string.Empty, "LapWindowStyle");
             }
 
-            // Player1 and Player2 stay null until Update finds the racers, so this reads them
-            // before that lookup has succeeded.
-            if (Player1.RacerWrongWay)
+            // Player1 and Player2 stay null until Update finds the racers, so their windows wait
+            // for that lookup.
+            if (_ShowWrongWay && Player1 != null && Player1.RacerWrongWay)
             {
                 windowWrongP1 = GUI.Window(900, windowWrongP1, RenderWrongWayWindowP1, string.Empty, "TransparentWindow");
             }
-            if (Player2.RacerWrongWay)
+            if (_ShowWrongWay && Player2 != null && Player2.RacerWrongWay)
             {
                 windowWrongP2 = GUI.Window(901, windowWrongP2, RenderWrongWayWindowP2, string.Empty, "TransparentWindow");
             }
@@ -519,9 +519,9 @@ public class RaceUI_SplitScreen : MonoBehaviour, RacingGameKit.Interfaces.IRGKUI
             TimeSpan t = TimeSpan.FromSeconds(TimeValue);
             float minutes = t.Minutes;
             float seconds = t.Seconds;
-            // Hundredths from the fractional part: 12.345 gives 34.5, which the "00" format rounds
-            // to 35.
-            float fraction = (TimeValue * 100) % 100;
+            // Hundredths from the fractional part, cut like the seconds: 12.345 gives 34, and 12.996
+            // gives 99, never 100.
+            float fraction = Mathf.Floor((TimeValue * 100) % 100);
             if (ShowFraction)
             {
                 if (FractionDecimals == 2)
@@ -530,9 +530,8 @@ public class RaceUI_SplitScreen : MonoBehaviour, RacingGameKit.Interfaces.IRGKUI
                 }
                 else
                 {
-                    // With one decimal the hundredths value is still printed whole, so 12.345
-                    // gives "00:12:35", not a tenths digit.
-                    time = String.Format("{0:00}:{1:00}:{2:0}", minutes, seconds, fraction);
+                    // With one decimal the tenths digit is shown: 12.345 gives "00:12:3".
+                    time = String.Format("{0:00}:{1:00}:{2:0}", minutes, seconds, Mathf.Floor(fraction / 10));
                 }
             }
             else

@@ -159,6 +159,7 @@ public class customControl : MonoBehaviour {
 			break;
 		case "Mirror":
 			useMirror = false;
+			raceCam.GameCameraSettings.CameraAngle = 0;
 			break;
 		}
 	}
@@ -203,6 +204,7 @@ public class customControl : MonoBehaviour {
 
 			targetSteer = 0;
 			useNitro = 0;
+			myCar.UseNitro = false;
 			spawnSlot = 0;
 			// Rivals are cleared in Update, where the resetGame flag is handled.
 			resetGame = true;
@@ -332,7 +334,7 @@ public class customControl : MonoBehaviour {
 		myCar.steer = Mathf.Lerp (myCar.steer, targetSteer, 0.8f);
 
 		if (useMirror) {	
-			// The mirror angle is set while held but is never reset in this method.
+			// The mirror angle is set while held; releasing the button sets it back to 0.
 			raceCam.GameCameraSettings.CameraAngle = 180;
 		}
 

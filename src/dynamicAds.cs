@@ -139,7 +139,7 @@ public class DynamicAds : MonoBehaviour {
 
 		// The collider size is divided by the scale so that, once the transform scales it back up,
 		// it matches the rendered mesh.
-		boxCollider.size = new Vector3 (meshRender.bounds.size.x / normalScale.x, 1, meshRender.bounds.size.y / normalScale.y);
+		boxCollider.size = new Vector3 (meshRender.bounds.size.x / normalScale.x, 1, meshRender.bounds.size.y / normalScale.z);
 	}
 	
 	void AdvertIsAvailable ()
@@ -178,15 +178,16 @@ public class DynamicAds : MonoBehaviour {
 	{
 		this.gameObject.transform.localScale = largeScale;
 
-		// Full-screen adverts close themselves on tap, which also moves on to the next slot.
-		if (loadedAd && meshRender.enabled && isFullScreen) {
-			Hide();
-		}
-
 		GoogleAnalytics.Instance.LogEvent ("House Ad Clicked", slotIdReference, url, 0);
 
 		Debug.Log ("Advert URL: " + url);
 		AVHouseAdInterface.OpenHouseAdUrl (url, slotIdReference);
+
+		// Full-screen adverts close themselves on tap, after opening the tapped advert's link,
+		// which also moves on to the next slot.
+		if (loadedAd && meshRender.enabled && isFullScreen) {
+			Hide();
+		}
 	}
 
 	void OnMouseUp ()

@@ -115,6 +115,8 @@ public class JobTests : SceneTest {
 		Assert.Equal (0, scene.raceCam.GameCameraSettings.CameraAngle);
 		scene.Run ("down Mirror");
 		Assert.Equal (180, scene.raceCam.GameCameraSettings.CameraAngle);
+		scene.Run ("up Mirror");
+		Assert.Equal (0, scene.raceCam.GameCameraSettings.CameraAngle);
 	}
 
 	[Fact]
@@ -332,17 +334,20 @@ public class JobTests : SceneTest {
 		Assert.Equal ("ad1.png", mesh.material.mainTexture.name);
 		Assert.Equal (1.28f, scene.advert.transform.localScale.x, 3);
 		Assert.Equal (1.28f, scene.advert.transform.localScale.z, 3);
+		Assert.Equal (1 / 1.28f, scene.advert.GetComponent<BoxCollider> ().size.z, 3);
 		Vector3 corner = scene.advert.closeButton.transform.position;
 		Assert.Equal ((1f, 0.5f, 0f), (corner.x, corner.y, corner.z));
 		Assert.True (mesh.enabled && scene.advert.closeButton.activeSelf);
 
+		string opened = "Open URL: market://details?id=com.example.stuntbikes&referrer=piggybankmania&slot=trackracing1";
 		scene.Run ("tap");
 		Assert.Contains ("Analytics: House Ad Clicked | trackracing1 | com.example.stuntbikes", Log);
-		Assert.Contains ("Open URL: market://details?id=com.example.stuntbikes&referrer=piggybankmania&slot=trackracing1", Log);
+		Assert.Contains (opened, Log);
 		Assert.True (mesh.enabled);
 
 		scene.advert.isFullScreen = true;
 		scene.Run ("tap");
+		Assert.Equal (2, Count (opened));
 		Assert.False (mesh.enabled || scene.advert.closeButton.activeSelf);
 		Assert.Equal ("trackracing2", Scene.Field (scene.advert, "slotIdReference"));
 		Assert.Equal ("ad2.png", mesh.material.mainTexture.name);
@@ -386,11 +391,12 @@ public class JobTests : SceneTest {
 		p2.RacerWrongWay = true;
 		scene.raceManager.TimeNextCheckPoint = 12.3f;
 		scene.raceManager.GetComponent<RaceUI_SplitScreen> ().ShowCheckPointWindow = true;
+		scene.raceManager.GetComponent<RaceUI_SplitScreen> ().ShowWrongWayWindow = true;
 		scene.Wait (Scene.FrameTime);
 		Assert.Contains ("POS 1/6 POS 2/6", Hud ());
-		Assert.Contains ("Player 1 LAP 2/3 CURRENT 01:23:46 LAST 00:00:00 BEST 01:01:50", Hud ());
+		Assert.Contains ("Player 1 LAP 2/3 CURRENT 01:23:45 LAST 00:00:00 BEST 01:01:50", Hud ());
 		Assert.Contains ("Player 2 LAP 0/3 CURRENT 00:00:00 LAST 02:05:07 BEST 00:00:00", Hud ());
-		Assert.Contains ("Next Checkpoint 00:12:30", Hud ());
+		Assert.Contains ("Next Checkpoint 00:12:3", Hud ());
 		Assert.Single (GUI.drawn, text => text == "Wrong Way!");
 
 		foreach (Racer_Detail racer in scene.raceManager.RegisteredRacers) {
@@ -399,7 +405,7 @@ public class JobTests : SceneTest {
 		}
 		p1.RacerLapTimes.Add (65.5f);
 		scene.Wait (Scene.FrameTime);
-		Assert.StartsWith ("RACE RESULTS 03:20:00 1. Player [01:05:50 - ]", Hud ());
+		Assert.StartsWith ("RACE RESULTS 03:20:00 1. Player [01:05:5 - ]", Hud ());
 		Assert.DoesNotContain ("POS", Hud ());
 		p2.RacerFinished = false;
 		p2.RacerDestroyed = true;

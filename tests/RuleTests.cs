@@ -11,7 +11,7 @@ public class RuleTests : SceneTest {
 		Assert.Equal ("00:00:00", ui.FormatTime (0, true, 2));
 		Assert.Equal ("00:00:00", ui.FormatTime (-5, true, 2));
 		Assert.Equal ("00:12:05", ui.FormatTime (12.05f, true, 2));
-		Assert.Equal ("00:12:5", ui.FormatTime (12.05f, true, 1));
+		Assert.Equal ("00:12:0", ui.FormatTime (12.05f, true, 1));
 		Assert.Equal ("00:12", ui.FormatTime (12.05f, false, 2));
 		Assert.Equal ("02:05:50", ui.FormatTime (3725.5f, true, 2));
 	}
@@ -27,7 +27,7 @@ public class RuleTests : SceneTest {
 		player2.AddComponent<Racer_Register> ();
 		Engine.Frame (Scene.FrameTime);
 		Engine.Frame (Scene.FrameTime);
-		Assert.DoesNotContain ("RaceUI_SplitScreen.Update", Log);
+		Assert.DoesNotContain ("RaceUI_SplitScreen.", Log);
 		race.Player2 = player2;
 		Engine.Frame (Scene.FrameTime);
 		Assert.Equal ("Player 2", ((Racer_Detail) Scene.Field (ui, "Player2")).RacerName);
