@@ -521,7 +521,7 @@ public class RaceUI_SplitScreen : MonoBehaviour, RacingGameKit.Interfaces.IRGKUI
             float seconds = t.Seconds;
             // Hundredths from the fractional part, cut like the seconds: 12.345 gives 34, and 12.996
             // gives 99, never 100.
-            float fraction = Mathf.Floor((TimeValue * 100) % 100);
+            float fraction = Mathf.FloorToInt((TimeValue * 100) % 100);
             if (ShowFraction)
             {
                 if (FractionDecimals == 2)
@@ -531,7 +531,7 @@ public class RaceUI_SplitScreen : MonoBehaviour, RacingGameKit.Interfaces.IRGKUI
                 else
                 {
                     // With one decimal the tenths digit is shown: 12.345 gives "00:12:3".
-                    time = String.Format("{0:00}:{1:00}:{2:0}", minutes, seconds, Mathf.Floor(fraction / 10));
+                    time = String.Format("{0:00}:{1:00}:{2:0}", minutes, seconds, Mathf.FloorToInt(fraction / 10));
                 }
             }
             else

@@ -381,7 +381,6 @@ namespace UnityEngine {
 		public static float Max (float a, float b) => Math.Max (a, b);
 		public static int Min (int a, int b) => Math.Min (a, b);
 		public static float Abs (float f) => Math.Abs (f);
-		public static float Floor (float f) => (float) Math.Floor (f);
 		public static int FloorToInt (float f) => (int) Math.Floor (f);
 	}
 
