@@ -61,7 +61,7 @@ public class AICarHandler : MonoBehaviour {
 					Main.GameControl.carDestroyed(gameObject);
 					
 					rigidbody.angularDrag = 0;
-					rigidbody.angularVelocity = new Vector3(UnityEngine.Random.Range(-60, 60), (float)UnityEngine.Random.Range(-60, 60), (float)UnityEngine.Random.Range(-60, 60));
+					rigidbody.angularVelocity = new Vector3(UnityEngine.Random.Range(-60, 60), UnityEngine.Random.Range(-60, 60), UnityEngine.Random.Range(-60, 60));
 					
 					// The wreck takes the player's car velocity with a random 2.5 to 6.5 upward
 					// kick, so it is thrown along with the player.

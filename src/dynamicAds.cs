@@ -121,9 +121,6 @@ public class DynamicAds : MonoBehaviour {
 			
 		meshRender.material.mainTexture = texture;
 
-		// This scaled size is not used further down.
-		Vector2 size = new Vector2 (texture.width * 0.9f, texture.height * 0.9f);
-		
 		// A texture 200 pixels wide on a mesh 1 unit wide gives a scale of 2; the mesh's Y bounds
 		// drive the Z scale, since the plane lies in X and Z.
 		float scaleX = texture.width / (100 * meshRender.bounds.size.x);
